@@ -1,0 +1,4 @@
+namespace FiskalClif
+{
+    public enum DisplayState { Main, Detail, Screenshots, Closed }
+}

@@ -1,0 +1,4 @@
+namespace FiskalClif.ScoreMgmt
+{
+    enum SavedSettings { LastSaveDate, MusicEnabled, SoundLevel }
+}

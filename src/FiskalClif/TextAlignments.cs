@@ -1,0 +1,4 @@
+namespace FiskalClif
+{
+    public enum TextAlignments { Left, Right, Center }
+}

@@ -1,0 +1,10 @@
+namespace ScreenManagement
+{
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden,
+    }
+}

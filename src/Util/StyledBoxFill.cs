@@ -1,0 +1,7 @@
+namespace Util
+{
+    enum StyledBoxFill
+    {
+        BoundingBox, MinimumEdge, MaximumEdge
+    }
+}
