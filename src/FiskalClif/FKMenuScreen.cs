@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FiskalClif.ScoreMgmt;
-using FiskalClif.ScreenManagement;
+using ScreenManagement;
 
 namespace FiskalClif
 {

@@ -59,11 +59,13 @@ namespace FiskalClif
             graphics.PreferredBackBufferWidth = 1280;
 
             graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples; cap them at what common drivers offer.
+            graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             ScreenManagement.ScreenManager.DefaultFontAsset =
                 "mainfont2";
             SMgr = new ScreenManagement.ScreenManager(this);
             Components.Add(SMgr);
-            SMgr.AddScreen(new TitleScreen());
+            SMgr.AddScreen(new TitleScreen(), null);
             Vibrator.Init(this);
         }
         /// <summary>

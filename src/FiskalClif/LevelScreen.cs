@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using FiskalClif.ScreenManagement;
+using ScreenManagement;
 
 namespace FiskalClif
 {

@@ -1,4 +1,4 @@
-using FiskalClif.ScreenManagement;
+using ScreenManagement;
 
 namespace FiskalClif
 {

@@ -62,7 +62,7 @@ namespace FiskalClif
         {
             int value = 2 *
                 (1 + 
-                    MyScores.Inst.GetSavedSetting(SavedSettings.SoundLevel, 0) / 2); // 0,1,2,3 => 0,0,2,2 => 0,2,2,4 [sound level is in this value as well]
+                    MyScores.Inst.GetSavedSetting(SavedSettings.MusicEnabled, 0) / 2); // 0,1,2,3 => 0,0,1,1 => 2,2,4,4 [counts up from the old value, which only a value not lower replaces]
             if (entryIndex == 0)
             {
                 MyScores.Inst.SetSavedSetting(SavedSettings.MusicEnabled, value);

@@ -229,7 +229,7 @@ namespace Util {
 		/// </summary>
 		/// <param name="graphicsDevice"></param>
 		/// <returns></returns>
-		public static Texture2D Pixel(GraphicsDevice graphicsDevice) {
+		public static Texture2D Pixel(this GraphicsDevice graphicsDevice) {
 			if (graphicsDevice == null)
 				throw new ArgumentNullException("graphicsDevice");
 			if (!DevicePixels.ContainsKey(graphicsDevice)) {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using FiskalClif.Util;
+using Util;
 using System;
 
 namespace FiskalClif.Gameplay {

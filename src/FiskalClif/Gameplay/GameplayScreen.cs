@@ -211,7 +211,7 @@ namespace FiskalClif.Gameplay
 
 			//Handle pause input
 			if (input.IsPauseGame(ControllingPlayer)
-				|| !input.CurrentGamePadStates[playerIx].IsConnected)
+				|| (input.LastGamePadStates[playerIx].IsConnected && !input.CurrentGamePadStates[playerIx].IsConnected))
 			{
 				Owner.AddScreen(new PauseMenu(this), ControllingPlayer);
 			}

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using System.IO;
-using FiskalClif.Util;
+using Util;
 
 namespace FiskalClif.ScoreMgmt
 {
@@ -137,7 +137,7 @@ namespace FiskalClif.ScoreMgmt
                     int winTotal = GetNewWinTotal(gamer, runIndex);
                     this.HSOn.addEntry(9 + runIndex, new TopScoreEntry(gamer, winTotal), this.SyncMgr);
                 }
-                this.HSOn.addEntry(6, new TopScoreEntry(gamer, (int)(totalEarnings >> 16), new byte[] { (byte)(totalEarnings & 0xFF), (byte)((totalEarnings >> 8) & 0xFF) }), this.SyncMgr);
+                this.HSOn.addEntry(6, new TopScoreEntry(gamer, (int)(totalEarnings >> 16), new byte[] { (byte)((totalEarnings >> 8) & 0xFF), (byte)(totalEarnings & 0xFF) }), this.SyncMgr);
                 this.HSOn.addEntry(7, new TopScoreEntry(gamer, this.CachedToday[gamer]), this.SyncMgr);
                 this.HSOn.addEntry(8, new TopScoreEntry(gamer, this.CachedWeek[gamer]), this.SyncMgr);
             }
@@ -161,7 +161,7 @@ namespace FiskalClif.ScoreMgmt
                 case 1: return hasTop10ForList(2);
                 case 2: return hasTop10ForList(5);
                 case 3: return hasTop10ForList(8);
-                case 4: return (this.HSOff.getFullListSize(0) + this.HSOn.getFullListSize(1)) >= 100;
+                case 4: return (this.HSOff.getFullListSize(0) + this.HSOff.getFullListSize(1)) >= 100;
                 case 5: return hasScoreAbove(0, OfflineListSize);
                 case 6: return hasScoreAbove(1, OfflineListSize * 5 / 2);
                 case 7: return OneMillionDay;
