@@ -111,6 +111,8 @@ public class RaceTests(GameFixture fixture)
     public void ACarThatLeavesTheRoadEndsInDeathAndALostRun() => fixture.Run(() =>
     {
         int lost = MyScores.Inst.HSOff.getFullListSize(2);
+        MyScores.NewMedals.Clear();
+        MyScores.NewUnlocks.Clear();
         var race = startRace();
         var steer = GameFixture.Press(Keys.Up);
         for (int i = 0; i < 2000 && fixture.Top == race; i++)

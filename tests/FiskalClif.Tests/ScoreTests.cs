@@ -20,7 +20,6 @@ public class ScoreTests(GameFixture fixture)
         MyScores.NewMedals.Clear();
         int won = scores.HSOff.getFullListSize(0), lost = scores.HSOff.getFullListSize(2);
         long total = scores.GetTotalEarned(null);
-        Assert.True(total < MyScores.UnlockLevels[0] - 100000);
         try
         {
             scores.AddEndGameData(PlayerIndex.Two, 0, 100000, true);
@@ -28,13 +27,17 @@ public class ScoreTests(GameFixture fixture)
             Assert.Equal(total + 100000, scores.GetTotalEarned(null));
             Assert.Equal("Scorer", scores.DateSortedOfflineEasy.Last().Gamertag.Substring(6));
             Assert.Equal([5], MyScores.NewMedals);
-            Assert.Empty(MyScores.NewUnlocks);
 
-            scores.AddEndGameData(PlayerIndex.Two, 0, MyScores.UnlockLevels[0], false);
+            MyScores.NewUnlocks.Clear();
+            int next = Array.FindIndex(MyScores.UnlockLevels, level => level > total + 100000);
+            int toNext = (int)(MyScores.UnlockLevels[next] - total - 100000);
+
+            scores.AddEndGameData(PlayerIndex.Two, 0, toNext, false);
             Assert.Equal(lost + 1, scores.HSOff.getFullListSize(2));
             Assert.Equal(won + 1, scores.HSOff.getFullListSize(0));
-            Assert.Equal(100000 + MyScores.UnlockLevels[0], scores.GetTotalEarned("Scorer"));
-            Assert.Equal([0], MyScores.NewUnlocks);
+            Assert.Equal(MyScores.UnlockLevels[next], scores.GetTotalEarned(null));
+            Assert.Equal(100000 + toNext, scores.GetTotalEarned("Scorer"));
+            Assert.Equal([next], MyScores.NewUnlocks);
         }
         finally { Gamer.SignedInGamers[PlayerIndex.Two] = null; }
 

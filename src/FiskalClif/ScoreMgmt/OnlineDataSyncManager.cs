@@ -1,8 +1,8 @@
 /*
  * Shares an IOnlineSyncTarget with other players of the same score version. While enabled it joins
  * a session of that version, or creates one and waits for another player. When two meet, each
- * sends the other every record of every round, then an empty packet to say it is done, and merges
- * the records it receives; once both are done it leaves and looks again later.
+ * sends the other the records of one round a frame, then an empty packet to say it is done, and
+ * merges the records it receives; once both are done it leaves and looks again later.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -85,23 +85,21 @@ namespace FiskalClif.ScoreMgmt
             this.target.prepareForSending(this.round = 0);
         }
 
+        /// <summary>
+        /// Sends one round a frame, and with it the entries added since the last frame.
+        /// </summary>
         private void transfer()
         {
             var me = this.session.LocalGamers[0];
-            while (true)
+            while (this.target.writeTransferRecord(Utils.PWrite))
+                me.SendData(Utils.PWrite, SendDataOptions.ReliableInOrder);
+            if (!this.sentAll && ++this.round < this.target.synchronizationRounds())
+                this.target.prepareForSending(this.round);
+            else if (!this.sentAll)
             {
-                if (this.target.writeTransferRecord(Utils.PWrite))
-                    me.SendData(Utils.PWrite, SendDataOptions.ReliableInOrder);
-                else if (this.sentAll)
-                    break;
-                else if (++this.round < this.target.synchronizationRounds())
-                    this.target.prepareForSending(this.round);
-                else
-                {
-                    // An empty packet: this side has sent every round.
-                    me.SendData(Utils.PWrite, SendDataOptions.ReliableInOrder);
-                    this.sentAll = true;
-                }
+                // An empty packet: this side has sent every round.
+                me.SendData(Utils.PWrite, SendDataOptions.ReliableInOrder);
+                this.sentAll = true;
             }
             while (me.IsDataAvailable)
             {
@@ -111,7 +109,7 @@ namespace FiskalClif.ScoreMgmt
                 else
                     while (this.target.readTransferRecord(Utils.PRead)) { }
             }
-            if (this.receivedAll) this.leave();
+            if (this.sentAll && this.receivedAll) this.leave();
         }
 
         private void leave()
