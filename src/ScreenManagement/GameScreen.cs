@@ -103,14 +103,14 @@ namespace ScreenManagement
         public virtual void Draw(GameTime gameTime) { }
 
         /// <summary>
-        /// Removes the screen at once when it has no transition off, else lets it transition off first.
+        /// Marks the screen as exiting and removes it at once when it has no transition off, else
+        /// lets it transition off first.
         /// </summary>
         public void ExitScreen()
         {
+            IsExiting = true;
             if (TransitionOffTime == TimeSpan.Zero)
                 Owner.RemoveScreen(this);
-            else
-                IsExiting = true;
         }
         #endregion
     }

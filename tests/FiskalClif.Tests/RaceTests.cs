@@ -104,6 +104,8 @@ public class RaceTests(GameFixture fixture)
         race.Update(Frame, false, false);
         Assert.IsType<SuccessScreen>(fixture.Top);
         Assert.DoesNotContain(race, fixture.Screens.GetScreens());
+        fixture.Frames(1);
+        Assert.Null(TitleScreen.GPScreen);
         fixture.BackToTitle();
     });
 

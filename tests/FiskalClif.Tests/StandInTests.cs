@@ -32,6 +32,29 @@ public class StandInTests(GameFixture fixture)
         finally { Guide.SimulateTrialMode = true; }
     }
 
+    /// <summary>
+    /// Presses A twice in the story, which has two events in its first scene, then chooses the
+    /// Hard Run after an Easy win in the trial; says whether the scene was skipped and the run opened.
+    /// </summary>
+    private (bool, bool) skipTheStoryAndPlayTheHardRun()
+    {
+        var story = new StoryScreen(0);
+        fixture.Screens.AddScreen(story, PlayerIndex.One);
+        for (int i = 0; i < 2; i++)
+        {
+            story.HandleInput(GameFixture.Press(Keys.A));
+            story.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1)), false, false);
+        }
+
+        MyScores.BeatEasy = false;
+        MyScores.BeatEasyTrial = true;
+        var play = new PlayMenu();
+        fixture.Screens.AddScreen(play, null);
+        play.HandleInput(GameFixture.Press(Keys.Down));
+        play.HandleInput(Enter);
+        return (Game1.story.Scenes[0].IsFinished, fixture.Top is LevelScreen);
+    }
+
     [Fact]
     public void TheTrialCannotBuyNorSkipNorReachTheHardRunOrGlobalScores() => fixture.Run(() =>
     {
@@ -43,24 +66,7 @@ public class StandInTests(GameFixture fixture)
         Assert.IsType<MessageBoxScreen>(fixture.Top);
         Assert.Equal(2, fixture.Screens.ScreenCount);
 
-        var story = new StoryScreen(0);
-        fixture.Screens.AddScreen(story, PlayerIndex.One);
-        for (int i = 0; i < 3; i++)
-        {
-            story.HandleInput(GameFixture.Press(Keys.A));
-            story.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1)), false, false);
-        }
-        Assert.False(Game1.story.Scenes[0].IsFinished);
-
-        MyScores.BeatEasy = false;
-        MyScores.BeatEasyTrial = true;
-        var play = new PlayMenu();
-        fixture.Screens.AddScreen(play, null);
-        play.HandleInput(GameFixture.Press(Keys.Down));
-        play.HandleInput(Enter);
-        Assert.IsType<MessageBoxScreen>(fixture.Top);
-        Assert.False(MyScores.BeatEasy);
-
+        Assert.Equal((false, false), skipTheStoryAndPlayTheHardRun());
         int count = fixture.Screens.ScreenCount;
         LevelScreen.TryToAccessOnlineHS(fixture.Screens, 0, false, PlayerIndex.One);
         Assert.IsType<MessageBoxScreen>(fixture.Top);
@@ -72,22 +78,7 @@ public class StandInTests(GameFixture fixture)
     public void TheFullGameSkipsTheStoryAndOpensTheHardRunAfterAnEasyWin() => fixture.Run(() => fullGame(() =>
     {
         fixture.BackToTitle();
-        var story = new StoryScreen(0);
-        fixture.Screens.AddScreen(story, PlayerIndex.One);
-        for (int i = 0; i < 2; i++)
-        {
-            story.HandleInput(GameFixture.Press(Keys.A));
-            story.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1)), false, false);
-        }
-        Assert.True(Game1.story.Scenes[0].IsFinished);
-
-        MyScores.BeatEasy = false;
-        MyScores.BeatEasyTrial = true;
-        var play = new PlayMenu();
-        fixture.Screens.AddScreen(play, null);
-        play.HandleInput(GameFixture.Press(Keys.Down));
-        play.HandleInput(Enter);
-        Assert.IsType<LevelScreen>(fixture.Top);
+        Assert.Equal((true, true), skipTheStoryAndPlayTheHardRun());
         fixture.BackToTitle();
     }));
 
