@@ -60,8 +60,8 @@ namespace Microsoft.Xna.Framework.Net
         /// </summary>
         internal bool Matches(NetworkSessionProperties search)
         {
-            for (int i = 0; i < values.Length; i++)
-                if (search != null && search.values[i] != null && search.values[i] != values[i])
+            for (int i = 0; search != null && i < values.Length; i++)
+                if (search.values[i] != null && search.values[i] != values[i])
                     return false;
             return true;
         }
@@ -131,8 +131,6 @@ namespace Microsoft.Xna.Framework.Net
             Host = host;
             Searchers = searchers;
         }
-
-        public string HostGamertag { get { return Host.LocalGamers[0].Gamertag; } }
     }
 
     public class NetworkSession : IDisposable
@@ -165,7 +163,7 @@ namespace Microsoft.Xna.Framework.Net
             members.Add(this);
         }
 
-        public bool IsDisposed { get; private set; }
+        private bool IsDisposed { get; set; }
 
         public static NetworkSession Create(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers,
             int maxGamers, int privateGamerSlots, NetworkSessionProperties sessionProperties)
