@@ -55,7 +55,7 @@ namespace FiskalClif
             MenuEntries.Add(new FKMenuEntry("On"));
             MenuEntries.Add(new FKMenuEntry("Off"));
 
-            SelectedIndex = MyScores.Inst.GetSavedSetting(SavedSettings.MusicEnabled, 0) % 2; // %2 since this field is mixed with another setting
+            SelectedIndex = MyScores.Inst.GetSavedSetting(SavedSettings.MusicEnabled, 0) % 2; // %2 since the value counts up by two, with Off in its low bit
         }
 
         protected override void OnSelectEntry(int entryIndex, PlayerIndex playerIndex)

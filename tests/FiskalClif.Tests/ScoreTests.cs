@@ -20,9 +20,12 @@ public class ScoreTests(GameFixture fixture)
         MyScores.NewMedals.Clear();
         int won = scores.HSOff.getFullListSize(0), lost = scores.HSOff.getFullListSize(2);
         long total = scores.GetTotalEarned(null);
+        var wins = new TopScoreEntry[1];
         try
         {
             scores.AddEndGameData(PlayerIndex.Two, 0, 100000, true);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
+            Assert.Equal(1, wins[0].Score);
             Assert.Equal(won + 1, scores.HSOff.getFullListSize(0));
             Assert.Equal(total + 100000, scores.GetTotalEarned(null));
             Assert.Equal("Scorer", scores.DateSortedOfflineEasy.Last().Gamertag.Substring(6));
@@ -38,6 +41,10 @@ public class ScoreTests(GameFixture fixture)
             Assert.Equal(MyScores.UnlockLevels[next], scores.GetTotalEarned(null));
             Assert.Equal(100000 + toNext, scores.GetTotalEarned("Scorer"));
             Assert.Equal([next], MyScores.NewUnlocks);
+
+            scores.AddEndGameData(PlayerIndex.Two, 0, 1, true);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
+            Assert.Equal(2, wins[0].Score);
         }
         finally { Gamer.SignedInGamers[PlayerIndex.Two] = null; }
 

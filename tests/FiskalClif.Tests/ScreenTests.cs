@@ -126,7 +126,7 @@ public class ScreenTests(GameFixture fixture)
         Assert.Contains(Game1.AdComp, fixture.Game.Components);
         Assert.True(Game1.AdComp.Visible);
 
-        // The viewer reads its own input: select shows the game's details, and cancel steps back.
+        // Closing the viewer takes its component away and the screen with it.
         Game1.AdComp.Close();
         fixture.Frames(30);
         Assert.DoesNotContain(Game1.AdComp, fixture.Game.Components);

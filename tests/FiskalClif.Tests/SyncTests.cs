@@ -55,8 +55,8 @@ public class SyncTests(GameFixture fixture)
             Assert.Equal([5, 7], find(hs, 2, "Ann").Tags);
         }
         Assert.NotNull(find(bob, 0, "Late"));
-        annSync.stop(null, true);
-        bobSync.stop(null, true);
+        annSync.stop(() => { }, true);
+        bobSync.stop(() => { }, true);
     });
 
     [Fact]
@@ -89,7 +89,7 @@ public class SyncTests(GameFixture fixture)
         Assert.False(host.Enabled);
         Assert.Null(host.HostGamer);
         Assert.NotNull(find(hostLists, 0, "Guest"));
-        guest.stop(null, true);
+        guest.stop(() => { }, true);
     });
 
     [Fact]

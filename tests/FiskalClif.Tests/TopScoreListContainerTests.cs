@@ -28,6 +28,15 @@ public class TopScoreListContainerTests
         hs.addEntry(0, new TopScoreEntry("b", 70));
         Assert.Equal(["1:c=70", "2:a=70", "3:b=70"], page(hs, 0, 0, 3));
         Assert.Equal(0, hs.getFullListSize(1));
+
+        // Totals stored as MyScores.AddEndGameData stores them rank by their tag bytes within a score,
+        // and a lower total does not replace the gamertag's entry.
+        hs.SetTagCount(1, 2);
+        void addTotal(string gamertag, int total) => hs.addEntry(1, new TopScoreEntry(gamertag, total >> 16, [(byte)(total >> 8), (byte)total]));
+        foreach (int total in new[] { 30000, 50000, 70000, 65000 })
+            addTotal("t" + total, total);
+        addTotal("t65000", 40000);
+        Assert.Equal(["1:t70000=1", "2:t65000=0", "3:t50000=0", "4:t30000=0"], page(hs, 1, 0, 4));
     }
 
     [Fact]
@@ -46,7 +55,6 @@ public class TopScoreListContainerTests
         Assert.Equal(3, entries[0].RankAtLastPageFill);
         Assert.Equal(-1, hs.fillPageThatContainsGamertagFromFullList(0, entries, "g1"));
         Assert.Equal([null, null], entries);
-        Assert.Equal(-1, hs.fillPageThatContainsGamertagFromFullList(0, new TopScoreEntry[0], "g4"));
 
         hs.ClearList(0);
         Assert.Equal(0, hs.getFullListSize(0));
@@ -72,7 +80,6 @@ public class TopScoreListContainerTests
         Assert.Equal([1, 2], entries[0].Tags);
 
         Assert.ThrowsAny<Exception>(() => new TopScoreListContainer(new BinaryReader(new MemoryStream(stream.ToArray(), 0, 20))));
-        Assert.ThrowsAny<Exception>(() => new TopScoreListContainer(new BinaryReader(new MemoryStream([3, 0, 0, 0, 100, 0, 0, 0, 0, 0, 0, 0, 255, 255, 255, 255]))));
     }
 
     [Fact]

@@ -4,8 +4,9 @@ using Microsoft.Xna.Framework;
 namespace FiskalClif.Gameplay
 {
     /// <summary>
-    /// One tenth of the track: the road's width and centre as fractions of the screen height, and
-    /// the items that lie on it. Money and items are handed out as (lateral position, distance).
+    /// One tenth of the screen's width, ten to a unit of distance: the road's width and centre as
+    /// fractions of the screen height, and the items that lie on it. Money and items are handed out
+    /// as (lateral position, distance).
     /// </summary>
     class TrackPiece
     {

@@ -288,7 +288,7 @@ namespace FiskalClif.ScoreMgmt
                     foreach (var tse in buffer) if (tse != null && tse.Gamertag.Substring(6) == gt) dict[gt]++;
                 }
             }
-            dict[gt]++;
+            else dict[gt]++; // the runs counted above already hold the new one
             return dict[gt];
         }
 

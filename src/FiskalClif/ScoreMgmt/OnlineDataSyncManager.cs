@@ -47,7 +47,7 @@ namespace FiskalClif.ScoreMgmt
         /// </summary>
         public void stop(AfterStopDelegate afterStop, bool immediately)
         {
-            this.afterStop = afterStop ?? delegate { };
+            this.afterStop = afterStop;
             if (immediately || !this.isTransferring) this.leave();
         }
 

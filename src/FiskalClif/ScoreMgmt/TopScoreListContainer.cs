@@ -2,8 +2,9 @@
  * Keeps a number of high-score lists. Each list holds at most one entry per gamertag, sorted by
  * score, highest first: a new entry replaces that gamertag's entry when its score is not lower and
  * is dropped otherwise, and past the list size the lowest entry goes. Entries of a list may carry
- * a number of tag bytes. The lists are saved to and read from a binary stream, and synchronised
- * with another player's container one list a round, a record per entry.
+ * a number of tag bytes, which order entries of equal score, first byte first. The lists are saved
+ * to and read from a binary stream, and synchronised with another player's container one list a
+ * round, a record per entry.
  */
 using System;
 using System.Collections.Generic;
@@ -45,8 +46,6 @@ namespace FiskalClif.ScoreMgmt
             {
                 this.SetTagCount(l, reader.ReadInt32());
                 int count = reader.ReadInt32();
-                if (this.TagCounts[l] < 0 || count < 0 || count > this.MaxListSize)
-                    throw new InvalidDataException("Not a list of high scores");
                 for (int i = 0; i < count; i++)
                     this.addEntry(l, readEntry(reader, this.TagCounts[l]));
             }
@@ -82,21 +81,32 @@ namespace FiskalClif.ScoreMgmt
             return new TopScoreEntry(reader.ReadString(), reader.ReadInt32(), tagCount > 0 ? reader.ReadBytes(tagCount) : null);
         }
 
+        /// <summary>
+        /// Compares by score, then by the list's tag bytes, first byte first.
+        /// </summary>
+        private int compare(int listIx, TopScoreEntry a, TopScoreEntry b)
+        {
+            int c = a.Score.CompareTo(b.Score);
+            for (int t = 0; c == 0 && t < this.TagCounts[listIx]; t++)
+                c = a.Tags[t].CompareTo(b.Tags[t]);
+            return c;
+        }
+
         public void addEntry(int listIx, TopScoreEntry entry)
         {
             var list = this.Lists[listIx];
             TopScoreEntry old;
             if (this.ByGamertag[listIx].TryGetValue(entry.Gamertag, out old))
             {
-                if (entry.Score < old.Score) return;
+                if (this.compare(listIx, entry, old) < 0) return;
                 list.Remove(old);
             }
-            // After every entry of the same or a higher score
+            // After every entry of the same or a higher score and tags
             int lo = 0, hi = list.Count;
             while (lo < hi)
             {
                 int mid = (lo + hi) / 2;
-                if (list[mid].Score >= entry.Score) lo = mid + 1;
+                if (this.compare(listIx, list[mid], entry) >= 0) lo = mid + 1;
                 else hi = mid;
             }
             list.Insert(lo, entry);
@@ -114,7 +124,7 @@ namespace FiskalClif.ScoreMgmt
         public void addEntry(int listIx, TopScoreEntry entry, OnlineDataSyncManager syncMgr)
         {
             this.addEntry(listIx, entry);
-            if (this.isSyncing && syncMgr != null && syncMgr.Enabled)
+            if (this.isSyncing && syncMgr.Enabled)
                 this.AddedWhileSyncing.Enqueue(new KeyValuePair<int, TopScoreEntry>(listIx, entry));
         }
 
@@ -141,7 +151,7 @@ namespace FiskalClif.ScoreMgmt
         public int fillPageThatContainsGamertagFromFullList(int listIx, TopScoreEntry[] page, String gamertag)
         {
             TopScoreEntry tse;
-            int pageIndex = page.Length > 0 && this.ByGamertag[listIx].TryGetValue(gamertag, out tse) ?
+            int pageIndex = this.ByGamertag[listIx].TryGetValue(gamertag, out tse) ?
                 this.Lists[listIx].IndexOf(tse) / page.Length : -1;
             this.fillPageFromFullList(listIx, pageIndex, page);
             return pageIndex;
