@@ -1,6 +1,6 @@
 /*
  * Keeps a number of high-score lists. Each list holds at most one entry per gamertag, sorted by
- * score, highest first: a new entry replaces that gamertag's entry when its score is not lower and
+ * score, highest first: a new entry replaces that gamertag's entry when it does not rank lower and
  * is dropped otherwise, and past the list size the lowest entry goes. Entries of a list may carry
  * a number of tag bytes, which order entries of equal score, first byte first. The lists are saved
  * to and read from a binary stream, and synchronised with another player's container one list a
