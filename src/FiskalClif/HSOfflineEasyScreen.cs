@@ -71,7 +71,7 @@ namespace FiskalClif
             NewGT = recentlyAddedGt;
             Index = runIndex;
             MaxPage = Math.Max( HSOffline.getFullListSize( Index ) - 1, 0 ) / DisplayedEntries.Length;
-            if( recentlyAddedGt != null )   HSOffline.fillPageThatContainsGamertagFromFullList( Index, DisplayedEntries, recentlyAddedGt );
+            if( recentlyAddedGt != null )   pageIx = HSOffline.fillPageThatContainsGamertagFromFullList( Index, DisplayedEntries, recentlyAddedGt );
             else    fillPage();
         }
 
@@ -221,7 +221,7 @@ namespace FiskalClif
             if( data.Length < 2 ) {
                 if( data.Length == 1 ) {
                     float y = GraphSize.Y * 0.5f;
-                    if( data.GetLength( 0 ) > 1 ) y = data[0] / rangeY;
+                    if( rangeY > 0 ) y = GraphSize.Y * (1-(data[0] / rangeY));
 
                     Utils.DrawLine( sb, GraphPos + Vector2.UnitY * y, GraphPos + new Vector2( GraphSize.X, y ), 2, c );
                 }

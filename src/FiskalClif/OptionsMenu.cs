@@ -91,7 +91,7 @@ namespace FiskalClif
             MenuEntries.Add(new FKMenuEntry("Low"));
             MenuEntries.Add(new FKMenuEntry("Off"));
 
-            SelectedIndex = MyScores.Inst.GetSavedSetting(SavedSettings.SoundLevel, 0) % 4; // %4 since this field is mixed with another setting
+            SelectedIndex = MyScores.Inst.GetSavedSetting(SavedSettings.SoundLevel, 0) % 4; // %4 since the value counts up by four, with the level in its low bits
         }
 
         protected override void OnSelectEntry(int entryIndex, PlayerIndex playerIndex)
@@ -99,7 +99,7 @@ namespace FiskalClif
             int value =
                 4 *
                 (1 +
-                    MyScores.Inst.GetSavedSetting(SavedSettings.SoundLevel, 0) / 4); // 0,1,2,3,4 => 0,0,0,0,4 => 0,4,4,4,8 [music setting is in this value as well]
+                    MyScores.Inst.GetSavedSetting(SavedSettings.SoundLevel, 0) / 4); // 0,1,2,3,4 => 0,0,0,0,1 => 4,4,4,4,8 [counts up from the old value, which only a value not lower replaces]
             MyScores.Inst.SetSavedSetting(
                 SavedSettings.SoundLevel,
                 value + SelectedIndex);

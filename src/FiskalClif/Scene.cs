@@ -128,7 +128,7 @@ namespace FiskalClif
             CountdownTime = StartCountdown =  startTimeSecs;
         }
 
-        public void Reset() {
+        public virtual void Reset() {
             StartCountdown = CountdownTime;
         }
 
@@ -172,6 +172,11 @@ namespace FiskalClif
         bool Played=false;
         public EventSound( string source, float startTime, Game g ) : base( source, startTime ) {
             SFX = g.Content.Load<SoundEffect>( source );
+        }
+
+        public override void Reset() {
+            base.Reset();
+            Played = false;
         }
 
         public override void Update( float elapsedSecs ) {

@@ -89,6 +89,8 @@ namespace FiskalClif
             int tmp = (ix = lastWhitespaceIx) - beginIx;
             int remLen = line.Length - tmp;
             line.Remove( tmp, remLen );
+            // A word cut without whitespace goes on at its cut character, which the caller's ++ would skip.
+            if ( ix > beginIx && ix < src.Length && !Char.IsWhiteSpace( src[ ix ] ) ) --ix;
         }
 
         [Obsolete]

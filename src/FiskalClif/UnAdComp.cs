@@ -128,6 +128,7 @@ namespace FiskalClif
                 DisplayState = DisplayState.Main;
                 Enabled = Visible = false;
                 blockFirstInput = true;
+                if (OnClose != null) OnClose(this, EventArgs.Empty);
             }
             else
             {

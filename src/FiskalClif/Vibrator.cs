@@ -131,7 +131,8 @@ namespace FiskalClif {
         if (pulses[i] == TimeSpan.MinValue) {
           //new pulse
           GamePad.SetVibration((PlayerIndex)i, pulseSettings[i].Left, pulseSettings[i].Right);
-          pulses[i] = gt.TotalGameTime;
+          // A start at game time zero is stamped a tick later, since zero marks an idle slot.
+          pulses[i] = gt.TotalGameTime == TimeSpan.Zero ? TimeSpan.FromTicks(1) : gt.TotalGameTime;
         } else if (pulses[i] == TimeSpan.Zero) {
           //no current pulse
         } else {

@@ -416,7 +416,7 @@ namespace Util {
 
 			Blur(arr, w, passes);
 
-			Texture2D ntex = new Texture2D(tex.GraphicsDevice, w, h, tex.LevelCount > 0, tex.Format);
+			Texture2D ntex = new Texture2D(tex.GraphicsDevice, w, h, false, tex.Format);
 			ntex.SetData(arr);
 			return ntex;
 		}

@@ -26,6 +26,8 @@ public class ScoreTests(GameFixture fixture)
             scores.AddEndGameData(PlayerIndex.Two, 0, 100000, true);
             scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
             Assert.Equal(1, wins[0].Score);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(7, wins, "Scorer");
+            Assert.Equal(100000, wins[0].Score);
             Assert.Equal(won + 1, scores.HSOff.getFullListSize(0));
             Assert.Equal(total + 100000, scores.GetTotalEarned(null));
             Assert.Equal("Scorer", scores.DateSortedOfflineEasy.Last().Gamertag.Substring(6));
@@ -45,6 +47,11 @@ public class ScoreTests(GameFixture fixture)
             scores.AddEndGameData(PlayerIndex.Two, 0, 1, true);
             scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
             Assert.Equal(2, wins[0].Score);
+
+            // The first Hard win counts the Hard runs alone.
+            scores.AddEndGameData(PlayerIndex.Two, 1, 1, true);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(10, wins, "Scorer");
+            Assert.Equal(1, wins[0].Score);
         }
         finally { Gamer.SignedInGamers[PlayerIndex.Two] = null; }
 

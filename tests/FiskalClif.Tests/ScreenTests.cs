@@ -1,5 +1,6 @@
 using FiskalClif.Gameplay;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ScreenManagement;
 using Xunit;
@@ -87,6 +88,11 @@ public class ScreenTests(GameFixture fixture)
             fixture.Frames(40);
             Assert.IsType<TitleScreen>(fixture.Top);
         }
+
+        // A word wider than the box is cut onto the next line with no letter lost.
+        var word = new string('W', 100);
+        fixture.Game.Content.Load<SpriteFont>("mainfont2").MeasureTextBox(ref word, 900, 0);
+        Assert.Equal(new string('W', 100), word.Replace(Environment.NewLine, ""));
     });
 
     [Fact]
@@ -126,9 +132,12 @@ public class ScreenTests(GameFixture fixture)
         Assert.Contains(Game1.AdComp, fixture.Game.Components);
         Assert.True(Game1.AdComp.Visible);
 
-        // Closing the viewer takes its component away and the screen with it.
+        // Closing the viewer takes its component away and the screen with it, and tells its listeners.
+        int closed = 0;
+        Game1.AdComp.OnClose += (s, e) => closed++;
         Game1.AdComp.Close();
         fixture.Frames(30);
+        Assert.Equal(1, closed);
         Assert.DoesNotContain(Game1.AdComp, fixture.Game.Components);
         Assert.DoesNotContain(adView, fixture.Screens.GetScreens());
         Assert.Same(options, fixture.Top);

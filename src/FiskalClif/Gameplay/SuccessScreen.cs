@@ -50,7 +50,7 @@ namespace FiskalClif.Gameplay
       succTex = Owner.Game.Content.Load<Texture2D>("fiskal-success");
 
       ScoreLoc = Utils.GetCenter(Owner.GraphicsDevice.Viewport)
-        - BigFont.MeasureString(@"$" + Score) / 2 - Vector2.UnitY * 50;
+        - BigFont.MeasureString(@"$" + Score.ToString("N0")) / 2 - Vector2.UnitY * 50;
 
       MessageLoc = Utils.GetCenter(Owner.GraphicsDevice.Viewport)
         - Owner.Font.MeasureString(Message) / 2 + Vector2.UnitY * 50;
@@ -134,10 +134,10 @@ namespace FiskalClif.Gameplay
       Vector2 pctMove = new Vector2(1f / Owner.GraphicsDevice.Viewport.Width,
         1f / Owner.GraphicsDevice.Viewport.Height);
       for (int i = 0; i < Dollars.Length; i++)
-        Track.DrawMoney(Owner.SpriteBatch, false, Dollars[i] * pctMove);
+        Track.DrawMoney(Owner.SpriteBatch, false, new Vector2(Dollars[i].Y * pctMove.Y, Dollars[i].X * pctMove.X)); // DrawMoney takes (down, across)
 
       for (int i = 0; i < Coins.Length; i++)
-        Track.DrawMoney(Owner.SpriteBatch, true, Coins[i] * pctMove);
+        Track.DrawMoney(Owner.SpriteBatch, true, new Vector2(Coins[i].Y * pctMove.Y, Coins[i].X * pctMove.X));
 
       Utils.FillViewport(Owner.SpriteBatch, Color.Black * (TransitionAlpha * TransitionAlpha * .65f));
 

@@ -127,8 +127,8 @@ namespace FiskalClif.ScoreMgmt
             else if (listNum == 1) this.DateSortedOfflineHard.Add(entry);
             if (gamer != GuestId)
             {
-                this.CachedToday[gamer] = this.GetEarningsLimited(gamer, false) + score;
-                this.CachedWeek[gamer] = this.GetEarningsLimited(gamer, true) + score;
+                this.CachedToday[gamer] = this.CachedToday.ContainsKey(gamer) ? this.CachedToday[gamer] + score : this.GetEarningsLimited(gamer, false); // counted afresh, the run is already on the list
+                this.CachedWeek[gamer] = this.CachedWeek.ContainsKey(gamer) ? this.CachedWeek[gamer] + score : this.GetEarningsLimited(gamer, true);
                 if (success)
                 {
                     var scoreEntry = new TopScoreEntry(gamer, score);
@@ -282,11 +282,8 @@ namespace FiskalClif.ScoreMgmt
             {
                 var buffer = new TopScoreEntry[Math.Max(this.HSOff.getFullListSize(0), this.HSOff.getFullListSize(1))];
                 dict[gt] = 0;
-                for (int b = 0; b < 2; b++)
-                {
-                    this.HSOff.fillPageFromFullList(b, 0, buffer);
-                    foreach (var tse in buffer) if (tse != null && tse.Gamertag.Substring(6) == gt) dict[gt]++;
-                }
+                this.HSOff.fillPageFromFullList(runIndex, 0, buffer);
+                foreach (var tse in buffer) if (tse != null && tse.Gamertag.Substring(6) == gt) dict[gt]++;
             }
             else dict[gt]++; // the runs counted above already hold the new one
             return dict[gt];
