@@ -408,8 +408,7 @@ namespace Util {
 
 			int top = (w - tex.Width) / 2;
 			int left = (h - tex.Height) / 2;
-			int tatx = tex.Height;
-			for (int y = 0; y < tatx; y++) {
+			for (int y = 0; y < tex.Height; y++) {
 				for (int x = 0; x < tex.Width; x++)
 					arr[(y + left) * w + top + x] = org[x + y * tex.Width];
 			}
@@ -432,10 +431,8 @@ namespace Util {
 			int h = c.Length / rowWidth;
 
 			for (int pass = 0; pass < passes; pass++) {
-				int ytatx;
-				for (int y = pass % 2; y < (ytatx = (h - 1)); y += 2) {
-					int xatx;
-					for (int x = 1 - pass % 2; x < (xatx = (w - 1)); x += 2) {
+				for (int y = pass % 2; y < h - 1; y += 2) {
+					for (int x = 1 - pass % 2; x < w - 1; x += 2) {
 						Color appliesTo = Color.Lerp(
 							Color.Lerp(c[y * w + x], c[y * w + x + w + 1], .5f),
 							Color.Lerp(c[y * w + x + 1], c[y * w + x + w], .5f), .5f);
@@ -517,12 +514,12 @@ namespace Util {
 		/// <summary>
 		///  Block copy between arrays; not implemented.
 		/// </summary>
-		/// <param name="array"></param>
+		/// <param name="src"></param>
 		/// <param name="srcOffsetBytes"></param>
-		/// <param name="array_2"></param>
+		/// <param name="dst"></param>
 		/// <param name="dstOffsetBytes"></param>
-		/// <param name="p"></param>
-		internal static void InternalBlockCopy(Array array, int srcOffsetBytes, Array array_2, int dstOffsetBytes, int p)
+		/// <param name="countBytes"></param>
+		internal static void InternalBlockCopy(Array src, int srcOffsetBytes, Array dst, int dstOffsetBytes, int countBytes)
 		{
 			throw new System.NotImplementedException();
 		}
