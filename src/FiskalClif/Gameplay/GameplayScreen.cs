@@ -47,7 +47,7 @@ namespace FiskalClif.Gameplay
 		private readonly Car car;
 
 		//Track stuff
-		Track testTrack;
+		Track track;
 
 		//Fonts, sounds, colors, etc
 		SoundEffect[] ItemSfx = new SoundEffect[10];
@@ -112,7 +112,7 @@ namespace FiskalClif.Gameplay
 			car.YPos = Game1.StartingPosition;
 			car.UpdatePhysics(0.001f, Vector2.Zero, 0);
 
-			testTrack = runIndex == 0 ? Game1.EasyTrack : Game1.HardTrack;
+			track = runIndex == 0 ? Game1.EasyTrack : Game1.HardTrack;
 
 			TitleScreen.GPScreen = this;
 			Game1.RestartTrack();
@@ -394,8 +394,8 @@ namespace FiskalClif.Gameplay
 				else
 				{
 					//Respawn
-					car.XPos = (testTrack.GetLeftEdge(car.YPos + 0.1f) +
-						testTrack.GetRightEdge(car.YPos + 0.1f)) / 2;
+					car.XPos = (track.GetLeftEdge(car.YPos + 0.1f) +
+						track.GetRightEdge(car.YPos + 0.1f)) / 2;
 					car.Momentum = 0;
 					car.Speed *= 0.333333f; //1/3
 					has1Up = false;
@@ -426,18 +426,18 @@ namespace FiskalClif.Gameplay
 				car.UpdatePhysics(dt, WheelInput, boost);
 
 				//Level clamping
-				var leftEdge = testTrack.GetLeftEdge(car.YPos + 0.1f);
-				var rightEdge = testTrack.GetRightEdge(car.YPos + 0.1f);
+				var leftEdge = track.GetLeftEdge(car.YPos + 0.1f);
+				var rightEdge = track.GetRightEdge(car.YPos + 0.1f);
 
 				//We skip this if the car is recovering and iterating back & forth
-				var carLeftEdge = car.HitBoxTopLeft.X - leftEdge;
+				var leftEdgeErr = car.HitBoxTopLeft.X - leftEdge;
 				var rightEdgeErr = car.HitBoxBotRight.X - rightEdge;
 
-				if (carLeftEdge < 0)
+				if (leftEdgeErr < 0)
 				{
 					//run the car off the road
-					car.XPos -= carLeftEdge * 1.001f;
-					edgeHang = (edgeHang <= 0) ? edgeHang + carLeftEdge : (carLeftEdge * 0.5f);
+					car.XPos -= leftEdgeErr * 1.001f;
+					edgeHang = (edgeHang <= 0) ? edgeHang + leftEdgeErr : (leftEdgeErr * 0.5f);
 				}
 				else if (rightEdgeErr > 0)
 				{
@@ -455,7 +455,7 @@ namespace FiskalClif.Gameplay
 
 				//Anim track
 				foreach (var bge in BGLayers)
-					bge.Update((car.YPos - prevCarY));
+					bge.Update(car.YPos - prevCarY);
 
 				//Frontground logic
 				updateCollectableMoney(car.YPos - prevCarY);
@@ -466,7 +466,7 @@ namespace FiskalClif.Gameplay
 
 				//Speed ticker
 				curSpeedClass = car.SpeedClass;
-				testTrack.AppendNewItems(car.YPos, curSpeedClass, Coins, Bills, Pickups);
+				track.AppendNewItems(car.YPos, curSpeedClass, Coins, Bills, Pickups);
 
 				//Parachutes
 				for (var i = 0; i < Chutes.Length; i++)
@@ -487,29 +487,27 @@ namespace FiskalClif.Gameplay
 				Owner.GraphicsDevice.Viewport.Height);
 
 			//Things I use twice should be a tad easier to read
-			var XlLenDims = dims.X * Car.CarSize.X;
-			var YlLenDims = dims.Y * 0.1f;
+			var carWidth = dims.X * Car.CarSize.X;
+			var carHeight = dims.Y * Car.CarSize.Y;
 
 			//Find center
-			var carLoc = new Vector2(CarScreenPos * dims.X - XlLenDims / 2,
-				dims.Y * car.XPos - YlLenDims / 2);
+			var carLoc = new Vector2(CarScreenPos * dims.X - carWidth / 2,
+				dims.Y * car.XPos - carHeight / 2);
 
-			var carMul = new Vector2(XlLenDims / carTex.Width, YlLenDims / carTex.Height);
+			var carMul = new Vector2(carWidth / carTex.Width, carHeight / carTex.Height);
 			var CarOrigin = Vector2.UnitY * carTex.Height / 2;
 
-			testTrack.Draw(Owner.SpriteBatch, car.YPos, curSpeedClass, Owner.Font);
+			track.Draw(Owner.SpriteBatch, car.YPos, curSpeedClass, Owner.Font);
 
 			//draw the effects
 			foreach (var loc in Coins)
 			{
-				var rp = loc; //workaround for internal mods
-				Track.DrawMoney(Owner.SpriteBatch, true, rp);
+				Track.DrawMoney(Owner.SpriteBatch, true, loc);
 			}
 
 			foreach (var loc in Bills)
 			{
-				var rp = loc; //workaround for internal mods
-				Track.DrawMoney(Owner.SpriteBatch, false, rp);
+				Track.DrawMoney(Owner.SpriteBatch, false, loc);
 			}
 
 			foreach (var loc in Pickups)
