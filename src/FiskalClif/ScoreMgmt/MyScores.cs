@@ -342,10 +342,10 @@ namespace FiskalClif.ScoreMgmt
 
         internal static DateTime DecodeDateString(String encodedDate)
         {
-            var dtda = new int[6];
-            if (dtda.Length != encodedDate.Length) throw new ArgumentException("I didn't encode that: " + encodedDate);
-            for (int dtdaI = 0; dtdaI < dtda.Length; dtdaI++) dtda[dtdaI] = (encodedDate[dtdaI] - (char)48);
-            return new DateTime(dtda[0] + 2013, dtda[1], dtda[2], dtda[3], dtda[4], dtda[5], DateTimeKind.Utc);
+            var dateParts = new int[6];
+            if (dateParts.Length != encodedDate.Length) throw new ArgumentException("I didn't encode that: " + encodedDate);
+            for (int i = 0; i < dateParts.Length; i++) dateParts[i] = encodedDate[i] - 48;
+            return new DateTime(dateParts[0] + 2013, dateParts[1], dateParts[2], dateParts[3], dateParts[4], dateParts[5], DateTimeKind.Utc);
         }
         private static String EncodeDate(DateTime dt)
         {
