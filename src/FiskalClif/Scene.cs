@@ -75,12 +75,12 @@ namespace FiskalClif
                 if( xml.NodeType == XmlNodeType.Element ) {
                     if( xml.Name == "text" )
                         EventItems.Add( 
-                            (EventItem)new EventText( xml[ "source" ], 
+                            new EventText( xml[ "source" ], 
                             ( ( xml[ "delay" ] == null ) ? 0 : int.Parse( xml[ "delay" ] ) ) / 1000f,
                              Font, Viewport * Utils.ParseVector2( xml["pos"] ), 
                              Viewport.X * Utils.ParseFloat( xml[ "width" ] ) ) );
                     else if( xml.Name == "sound" )
-                        EventItems.Add( (EventItem)new EventSound( xml[ "source" ], 
+                        EventItems.Add( new EventSound( xml[ "source" ], 
                             ( ( xml[ "delay" ] == null ) ? 0 : int.Parse( xml[ "delay" ] ) ) / 1000f, g ) );
                     else throw new InvalidOperationException( "Unknown tag at Event-level: " + xml.Name );
 

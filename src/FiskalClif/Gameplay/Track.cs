@@ -29,7 +29,6 @@ namespace FiskalClif.Gameplay
         {
             List<TrackPiece> tp = new List<TrackPiece>();
             List<TrackItem> tilist = new List<TrackItem>();
-            Dictionary<TrackPiece, TrackItem> d = new Dictionary<TrackPiece, TrackItem>();
             string line;
             using (StreamReader sr = new StreamReader(file))
             {
