@@ -179,15 +179,15 @@ namespace FiskalClif {
 			else if (whichDay == "This Week") totalEntries = MyScores.Inst.HSOn.getFullListSize(ListIx + 2);
 
 			if (whichDay!="All Time") Utils.DrawLine(sb,start+Vector2.UnitX*-8,start+new Vector2(-8,440), 2,Color.Black);
-			Owner.SpriteBatch.DrawString(Owner.Font, whichDay, start + new Vector2(ShowingDayWeek ? 90 : 90, -Owner.Font.LineSpacing * 1.1f), Color.Black);
+			Owner.SpriteBatch.DrawString(Owner.Font, whichDay, start + new Vector2(90, -Owner.Font.LineSpacing * 1.1f), Color.Black);
 
 			string selectedGamertag = FriendListIndex < 0 ? SIG.Gamertag : Friends[FriendListIndex].Gamertag;
 			for (int c=0; c<DisplayCount && list[c] != null; c++,start+=ScoreSpacing) {
 				Color oneColor = list[c].Gamertag==selectedGamertag ? Color.Red : Color.Black;
 				sb.DrawString(Font, list[c].RankAtLastPageFill + ": " + list[c].Gamertag, start, oneColor);
 				long score = ! doShiftOp ? list[c].Score : (long)list[c].Score<<16 | list[c].Tags[0]<<8 | list[c].Tags[1];
-				string score_str = score.ToString("N0");
-				sb.DrawString(Font, score.ToString("N0"), start + ScoreOffset - Vector2.UnitX*Font.MeasureString(score_str).X, oneColor);
+				string scoreString = score.ToString("N0");
+				sb.DrawString(Font, scoreString, start + ScoreOffset - Vector2.UnitX*Font.MeasureString(scoreString).X, oneColor);
 			}
 			sb.DrawString(Font, "(" + totalEntries + " entries)", start + Vector2.UnitX * 40, Color.Blue);
 		}
