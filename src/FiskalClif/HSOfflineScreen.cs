@@ -199,7 +199,7 @@ namespace FiskalClif
             for( int i = 0; i < data.GetLength( 0 ); ++i ) {
                 if( data[i].Length > TargetArrayLength ) {
                     float[] trimmedData = new float[TargetArrayLength];
-                    for( int j = 0; j < data[i].Length; ++j ) trimmedData[(int)(((float)(TargetArrayLength) * (float)j) / data[i].Length)] = data[i][j];
+                    for( int j = 0; j < data[i].Length; ++j ) trimmedData[(int)((float)TargetArrayLength * j / data[i].Length)] = data[i][j];
                     data[i] = trimmedData;
                 }
             }
