@@ -133,7 +133,7 @@ namespace FiskalClif
             // The setting defaults to 0. An even value plays at 0.33 volume and an odd value
             // mutes, so 0 gives 0.33 and 1 gives 0.
             if( MyScores.Inst.GetSavedSetting( SavedSettings.MusicEnabled, 0)%2==0)
-                MediaPlayer.Volume = .33f;
+                MediaPlayer.Volume = MusicSettingScreen.EnabledVolume;
             else
                 MediaPlayer.Volume = .00f;
             // The song plays even when muted, so the loop keeps running at volume zero.
