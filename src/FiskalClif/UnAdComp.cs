@@ -74,7 +74,7 @@ namespace FiskalClif
         private static readonly TimeSpan ScreenshotTime = TimeSpan.FromMilliseconds(2500);
         private int SsIx = -1;
         private TimeSpan ssNext = ScreenshotTime;
-        private int aBtnHack = 0;
+        private int lastDetailHeight = 0;
         private readonly float[] AdHeights;
 
         //Event for closing
@@ -95,14 +95,14 @@ namespace FiskalClif
         /// </summary>
         public void ApplyColors()
         {
-            bool equal = ButtonGradient == null;
-            if (!equal)
+            bool changed = ButtonGradient == null;
+            if (!changed)
             {
                 Color[] newGradient = new Color[2];
                 ButtonGradient.GetData<Color>(newGradient);
-                equal = newGradient[0] != ButtonTop || newGradient[1] != ButtonBottom;
+                changed = newGradient[0] != ButtonTop || newGradient[1] != ButtonBottom;
             }
-            if (equal)
+            if (changed)
             {
                 if (ButtonGradient == null)
                     ButtonGradient = new Texture2D(Game.GraphicsDevice, 1, 2);
@@ -178,7 +178,7 @@ namespace FiskalClif
                     int vAds = (int)((ScreenSize.Y - TargPosition.Y - (ButtonSelectHeight - ButtonHeight)) / (ButtonHeight + ButtonSpacing)) - 1;
                     if (vAds < Ads.Length)
                     {
-                        TargPosition.Y = MathHelper.Lerp(TargPosition.Y, TargPosition.Y + vAds * (ButtonHeight + ButtonSpacing), (float)SelectedIndex / (float)(Ads.Length - 1));
+                        TargPosition.Y = MathHelper.Lerp(TargPosition.Y, TargPosition.Y + vAds * (ButtonHeight + ButtonSpacing), (float)SelectedIndex / (Ads.Length - 1));
                         TargPosition.Y -= (ButtonHeight + ButtonSpacing) * SelectedIndex;
                     }
                     Position.X = BorderWidth;
@@ -331,12 +331,12 @@ namespace FiskalClif
                 Spb.Draw(ad.GetScreen(SsIx), ssInnerRect, Color.White);
 
                 Vector2 aPos = new Vector2(ssInnerRect.X + 50, ssInnerRect.Bottom + 4);
-                if (bounds.Height == aBtnHack)
+                if (bounds.Height == lastDetailHeight)
                 {
                     Spb.Draw(AButtonTex, aPos, null, Color.White, 0, Vector2.Zero, 0.25f, SpriteEffects.None, 0);
                     Spb.DrawString(Font, "View Fullscreen", aPos + Vector2.UnitX * 45, LongText);
                 }
-                aBtnHack = bounds.Height;
+                lastDetailHeight = bounds.Height;
             }
         }
 
