@@ -86,9 +86,8 @@ namespace FiskalClif
                 }
             }
             if ( lastWhitespaceIx < 0 || ix >= src.Length ) lastWhitespaceIx = line.Length + beginIx;
-            int tmp = (ix = lastWhitespaceIx) - beginIx;
-            int remLen = line.Length - tmp;
-            line.Remove( tmp, remLen );
+            int lineLength = (ix = lastWhitespaceIx) - beginIx;
+            line.Remove( lineLength, line.Length - lineLength );
             // A word cut without whitespace goes on at its cut character, which the caller's ++ would skip.
             if ( ix > beginIx && ix < src.Length && !Char.IsWhiteSpace( src[ ix ] ) ) --ix;
         }

@@ -44,9 +44,9 @@ namespace ScreenManagement
             // checking if its Y-position is after the bottom margin.
             else if (screen is ScrollingMenuScreen)
             {
-                ScrollingMenuScreen menu_screen = screen as ScrollingMenuScreen;
-                if (Position.Y > baseToVirtualTransformationY - menu_screen.BottomMargin)
-                    alpha *= 1f - (Position.Y - (baseToVirtualTransformationY - menu_screen.BottomMargin)) / (menu_screen.BottomMargin);
+                ScrollingMenuScreen menuScreen = screen as ScrollingMenuScreen;
+                if (Position.Y > baseToVirtualTransformationY - menuScreen.BottomMargin)
+                    alpha *= 1f - (Position.Y - (baseToVirtualTransformationY - menuScreen.BottomMargin)) / (menuScreen.BottomMargin);
             }
 
             return alpha;
