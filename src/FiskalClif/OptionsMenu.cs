@@ -117,7 +117,7 @@ namespace FiskalClif
         int playDelay;
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            if ((playDelay = playDelay - 1) <= 0)
+            if (--playDelay <= 0)
             {
                 if (Utils.Random.Next(3) != 0)
                     TitleScreen.PlayCoinSound();

@@ -143,10 +143,9 @@ namespace FiskalClif
       if (pressStart)
       {
         MyScores.Inst.BeginScoreSync(playerIndex);
-        ScreenManager scrMgr = Owner;
-        scrMgr.AddScreen(new MainMenuScreen(), null);
+        Owner.AddScreen(new MainMenuScreen(), null);
 
-        AddNotificationMessages(scrMgr);
+        AddNotificationMessages(Owner);
       }
 
       inputState = input;

@@ -159,10 +159,9 @@ namespace ScreenManagement {
       foreach (GameScreen screen in screens)
         screensToUpdate.Add(screen);
 
-      bool otherScreenHasFocus = false;
       // While the platform Guide is showing, focus starts out as taken, so no screen handles input
       // during that frame.
-      otherScreenHasFocus = Guide.IsVisible;
+      bool otherScreenHasFocus = Guide.IsVisible;
       bool coveredByOtherScreen = false;
 
       while (screensToUpdate.Count > 0) {
