@@ -20,14 +20,14 @@ public class ScoreTests(GameFixture fixture)
         MyScores.NewMedals.Clear();
         int won = scores.HSOff.getFullListSize(0), lost = scores.HSOff.getFullListSize(2);
         long total = scores.GetTotalEarned(null);
-        var wins = new TopScoreEntry[1];
+        var onlineEntry = new TopScoreEntry[1];
         try
         {
             scores.AddEndGameData(PlayerIndex.Two, 0, 100000, true);
-            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
-            Assert.Equal(1, wins[0].Score);
-            scores.HSOn.fillPageThatContainsGamertagFromFullList(7, wins, "Scorer");
-            Assert.Equal(100000, wins[0].Score);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, onlineEntry, "Scorer");
+            Assert.Equal(1, onlineEntry[0].Score);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(7, onlineEntry, "Scorer");
+            Assert.Equal(100000, onlineEntry[0].Score);
             Assert.Equal(won + 1, scores.HSOff.getFullListSize(0));
             Assert.Equal(total + 100000, scores.GetTotalEarned(null));
             Assert.Equal("Scorer", scores.DateSortedOfflineEasy.Last().Gamertag.Substring(6));
@@ -45,13 +45,13 @@ public class ScoreTests(GameFixture fixture)
             Assert.Equal([next], MyScores.NewUnlocks);
 
             scores.AddEndGameData(PlayerIndex.Two, 0, 1, true);
-            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, wins, "Scorer");
-            Assert.Equal(2, wins[0].Score);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(9, onlineEntry, "Scorer");
+            Assert.Equal(2, onlineEntry[0].Score);
 
             // The first Hard win counts the Hard runs alone.
             scores.AddEndGameData(PlayerIndex.Two, 1, 1, true);
-            scores.HSOn.fillPageThatContainsGamertagFromFullList(10, wins, "Scorer");
-            Assert.Equal(1, wins[0].Score);
+            scores.HSOn.fillPageThatContainsGamertagFromFullList(10, onlineEntry, "Scorer");
+            Assert.Equal(1, onlineEntry[0].Score);
         }
         finally { Gamer.SignedInGamers[PlayerIndex.Two] = null; }
 
